@@ -28,6 +28,8 @@ public class Classes
         Radius = P.Radius;
         Drag = P.Drag;
         this.M = M;
+        // A new particle stands in the section that lastX/lastY name until its first update moves it.
+        M.ClassInSection[lastX][lastY].Add(this);
     }
     public void UpdateParticle()
     {
