@@ -17,7 +17,8 @@ public class SimulationTests
         {
             Assert.Contains(c.Visible[i], Scene.Objects);
             Assert.Equal(c.X[i].Color, c.Visible[i].GetComponent<SpriteRenderer>().color);
-            Assert.Equal(c.X[i].Radius * 2 * 0.335f, c.Visible[i].transform.localScale.x);
+            float scale = c.X[i].Radius * 2 * 0.335f;
+            Assert.Equal(new Vector2(scale, scale), c.Visible[i].transform.localScale);
             Assert.InRange(c.X[i].position.x, -50, 50);
             Assert.InRange(c.X[i].position.y, -50, 50);
         }
