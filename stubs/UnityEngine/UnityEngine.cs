@@ -119,7 +119,6 @@ namespace UnityEngine
 
     public class Component
     {
-        public GameObject gameObject;
         public Component Copy()
         {
             return (Component)MemberwiseClone();
@@ -138,7 +137,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component, new()
         {
             T component = new T();
-            component.gameObject = this;
             components.Add(component);
             return component;
         }
@@ -165,9 +163,7 @@ namespace UnityEngine
             copy.transform.localScale = original.transform.localScale;
             foreach (Component component in original.components)
             {
-                Component c = component.Copy();
-                c.gameObject = copy;
-                copy.components.Add(c);
+                copy.components.Add(component.Copy());
             }
             Scene.Objects.Add(copy);
             return copy;
