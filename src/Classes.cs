@@ -36,9 +36,9 @@ public class Classes
         int hits = 0;
         intersectionVelocity = Vector2.zero;
         // Cell indices are relative to the map's corner, e.g. x = -43.7 with MapX = -50 and
-        // MapDivisions = 10 gives cell 0.
-        X = Mathf.FloorToInt((position.x - M.MapX) / M.MapDivisions);
-        Y = Mathf.FloorToInt((position.y - M.MapY) / M.MapDivisions);
+        // MapDivisionSize = 10 gives cell 0.
+        X = Mathf.FloorToInt((position.x - M.MapX) / M.MapDivisionSize);
+        Y = Mathf.FloorToInt((position.y - M.MapY) / M.MapDivisionSize);
         // Membership moves only when the cell changes, using the indices stored at the end of the
         // previous update.
         if (lastX != X || lastY != Y)
@@ -55,7 +55,7 @@ public class Classes
                 int x2 = X + i;
                 int y2 = Y + j;
                 // Neighbour cells beyond the grid edge are skipped.
-                if(x2 >= 0 && x2 < (M.MapSize / M.MapDivisions) && y2 >= 0 && y2 < (M.MapSize/ M.MapDivisions) && M.ClassInSection[x2][y2].Count > 0)
+                if(x2 >= 0 && x2 < (M.MapSize / M.MapDivisionSize) && y2 >= 0 && y2 < (M.MapSize/ M.MapDivisionSize) && M.ClassInSection[x2][y2].Count > 0)
                 {
                     for (int k = 0; k < M.ClassInSection[x2][y2].Count; k++)
                     {
@@ -72,7 +72,7 @@ public class Classes
                                 hits += 1;
                             }
                             
-                            else if(Vector2.Distance(curr.position, position) <= M.MapDivisions)
+                            else if(Vector2.Distance(curr.position, position) <= M.MapDivisionSize)
                             {
                                 // The rule is chosen by the other particle's type; a positive
                                 // result pushes away, a negative one pulls closer.
@@ -182,22 +182,22 @@ public class Map
     public int MapX;
     public int MapY;
     public int MapSize;
-    public int MapDivisions;
+    public int MapDivisionSize;
     public int MapSectionCount;
     public List<Classes>[][] ClassInSection;
-    public Map(int MapSize, int MapDivisions, int MapX, int MapY)
+    public Map(int MapSize, int MapDivisionSize, int MapX, int MapY)
     {
         this.MapY = MapY;
         this.MapX = MapX;
         this.MapSize = MapSize;
-        this.MapDivisions = MapDivisions;
-        // The grid has MapSize / MapDivisions cells per side, e.g. 100 / 10 gives 10 × 10 = 100
+        this.MapDivisionSize = MapDivisionSize;
+        // The grid has MapSize / MapDivisionSize cells per side, e.g. 100 / 10 gives 10 × 10 = 100
         // sections.
-        MapSectionCount = MapSize * MapSize / (MapDivisions * MapDivisions);
-        ClassInSection = new List<Classes>[MapSize / MapDivisions][];
+        MapSectionCount = MapSize * MapSize / (MapDivisionSize * MapDivisionSize);
+        ClassInSection = new List<Classes>[MapSize / MapDivisionSize][];
         for(int i = 0; i < ClassInSection.Length; i++)
         {
-            ClassInSection[i] = new List<Classes>[MapSize / MapDivisions];
+            ClassInSection[i] = new List<Classes>[MapSize / MapDivisionSize];
         }
         for (int i = 0; i < ClassInSection.Length; i++)
         {
